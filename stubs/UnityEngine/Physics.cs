@@ -40,16 +40,17 @@ namespace UnityEngine {
                 var collider = gameObject.GetComponent<Collider>();
                 if (collider == null || !gameObject.activeInHierarchy || (layerMask & 1 << gameObject.layer) == 0) continue;
                 var plane = gameObject.transform;
-                var approach = Vector3.Dot(direction, plane.up);
-                var height = Vector3.Dot(origin - plane.position, plane.up);
+                var normal = plane.up;
+                var approach = Vector3.Dot(direction, normal);
+                var height = Vector3.Dot(origin - plane.position, normal);
                 if (approach >= 0f || height < radius) continue;
                 var distance = (height - radius) / -approach;
-                var point = origin + direction * distance - plane.up * radius;
-                var right = plane.rotation * new Vector3(1, 0, 0);
+                var point = origin + direction * distance - normal * radius;
+                var onPlane = point - plane.position;
                 if (distance > maxDistance
-                    || Mathf.Abs(Vector3.Dot(point - plane.position, right)) > PLANE_HALF_SIZE
-                    || Mathf.Abs(Vector3.Dot(point - plane.position, plane.forward)) > PLANE_HALF_SIZE) continue;
-                yield return new RaycastHit { point = point, normal = plane.up, distance = distance, collider = collider };
+                    || Mathf.Abs(Vector3.Dot(onPlane, plane.rotation * new Vector3(1, 0, 0))) > PLANE_HALF_SIZE
+                    || Mathf.Abs(Vector3.Dot(onPlane, plane.forward)) > PLANE_HALF_SIZE) continue;
+                yield return new RaycastHit { point = point, normal = normal, distance = distance, collider = collider };
             }
         }
     }
