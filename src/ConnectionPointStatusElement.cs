@@ -40,8 +40,8 @@ public class ConnectionPointStatusElement : VisualElement
 
     public void SetCorrectness(bool state)
     {
-        // initialized forces the first call to apply a class, even when state matches the default
-        // false.
+        // initialized forces the first call, and the first after SetNeutral, to apply a class, even
+        // when state matches the default false.
         if (state != correctness || !initialized)
         {
             // Reset classes
