@@ -267,21 +267,21 @@ public static class Utils {
         const int secsInYear = 60 * 60 * 24 * 365;
         if (current > secsInYear) {
             var years = Math.Floor(current / secsInYear);
-            current -= years * 60 * 60 * 24 * 365;
+            current -= years * secsInYear;
             output += $"{years}y ";
         }
 
         const int secsInDay = 60 * 60 * 24;
         if (current > secsInDay) {
-            var days = Math.Floor((current) / secsInDay);
-            current -= days * 60 * 60 * 24;
+            var days = Math.Floor(current / secsInDay);
+            current -= days * secsInDay;
             output += $"{days}d ";
         }
 
         const int secsInHour = 60 * 60;
         if (current > secsInHour) {
             var hours = Math.Floor(current / secsInHour);
-            current -= hours * 60 * 60;
+            current -= hours * secsInHour;
             output += $"{hours}h ";
         }
 
