@@ -58,8 +58,7 @@ public class AccessServerProgressListElement : VisualElement {
 
         for (var i = 0; i < collected.Count; i++) {
             var (sector, level, nextTick, lastEffort) = collected[i];
-            // SectorId goes through sbyte before indexing sectorNames.
-            var sectorName = Constants.sectorNames[(int)(sbyte)sector].ToUpper();
+            var sectorName = Constants.sectorNames[(int)sector].ToUpper();
             if (level >= MAX_LEVEL) {
                 keyLabels[i].text = sectorName;
                 valueLabels[i].text = "MAX";
@@ -72,7 +71,7 @@ public class AccessServerProgressListElement : VisualElement {
                 } else {
                     // The check avoids unsigned underflow once the tick has passed; remaining time
                     // is then 0. At 60 ticks per second, 300 ticks ahead is 5 s.
-                    var secsLeft = nextTick > world.data.currentTick ? (double)(nextTick - world.data.currentTick) / 60.0 : 0.0;
+                    var secsLeft = nextTick > world.data.currentTick ? (nextTick - world.data.currentTick) / 60.0 : 0.0;
                     valueLabels[i].text = GameHud.FormatStatusTime((float)secsLeft);
                 }
             }

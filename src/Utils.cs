@@ -234,7 +234,7 @@ public static class Utils {
         for (var i = 0; i < world.connectionPoints.slabs.size; i++) {
             var pt = world.connectionPoints.slabs.get(i);
             if (!pt->slabHeader.allocated || pt->connectedTo != null) continue;
-            var dv = (Vec3f)pt->getPosition(world);
+            var dv = pt->getPosition(world);
             if ((pos - dv).magnitude >= 1e-2f) continue;
             return pt;
         }
@@ -249,7 +249,7 @@ public static class Utils {
         for (var i = 0; i < world.connectionPoints.slabs.size; i++) {
             var pt = world.connectionPoints.slabs.get(i);
             if (!pt->slabHeader.allocated || pt->connectedTo == null) continue;
-            var dv = (Vec3f)pt->getPosition(world);
+            var dv = pt->getPosition(world);
             if ((pos - dv).magnitude >= 1e-2f) continue;
             return pt;
         }

@@ -7,7 +7,7 @@ public class World {
     public readonly WorldData data = new();
 
     public int getSectorAccessLevel(SectorId sector) {
-        return data.sectorAccessLevels[(int)(sbyte)sector];
+        return data.sectorAccessLevels[(int)sector];
     }
 }
 
