@@ -50,21 +50,21 @@ public static class Utils {
     /// </summary>
     public static PlacementInfo FindNearestPlaneIntersectionPoint(Vector3 buildingFromPos, PlacementInfo info, Vector3 referencePoint, float pipeRadius,
         float placementHeight) {
-        var infoF = new PlacementInfo() { valid = false };
+        var invalid = new PlacementInfo() { valid = false };
         var backwards = GetObstructingNormal(buildingFromPos, info.position, pipeRadius);
-        if (!backwards.valid) return infoF;
+        if (!backwards.valid) return invalid;
 
         var sOne = backwards.normal;
         var sTwo = info.normal;
         var dot = Vector3.Dot(sOne, sTwo);
         // Surfaces whose normals point the same general way (positive dot) are rejected. Only
         // facing or perpendicular surfaces form a usable corner.
-        if (dot > 0.0f) return infoF;
+        if (dot > 0.0f) return invalid;
 
         var direction = Vector3.Cross(sOne, sTwo);
         // Near-parallel normals give a near-zero cross product, and there is then no single
         // intersection line.
-        if (direction.sqrMagnitude < 1e-8f) return infoF;
+        if (direction.sqrMagnitude < 1e-8f) return invalid;
         direction.Normalize();
 
         // Plane constants d in n·x = d, each taken at the hit point moved along its normal by the
@@ -78,7 +78,7 @@ public static class Utils {
         // Solves for the point a·n1 + b·n2 that lies on both planes. For unit normals denom is 1 -
         // dot², so 0 only when the normals are parallel.
         var denom = dot00 * dot11 - dot01 * dot01;
-        if (Mathf.Abs(denom) < 1e-8f) return infoF;
+        if (Mathf.Abs(denom) < 1e-8f) return invalid;
         var p0 = (sep_dist0 * dot11 - sep_dist1 * dot01) / denom;
         var p1 = (sep_dist1 * dot00 - sep_dist0 * dot01) / denom;
 
@@ -197,7 +197,7 @@ public static class Utils {
 
     public static PlacementInfo GetAttachSurfaceAtCursor(float maxDist) {
         var body = PiperMain.p.game.playerObject;
-        var @out = new PlacementInfo();
+        var info = new PlacementInfo();
 
         var index = -1;
         // Takes the first hit in array order that has a provider. Hits before it without one are
@@ -210,20 +210,20 @@ public static class Utils {
         }
 
         if (index == -1) {
-            return @out;
+            return info;
         }
 
         var hit = body.raycastHits[index];
-        if (hit.distance > maxDist) return @out;
+        if (hit.distance > maxDist) return info;
 
         var provider = hit.collider.GetComponent<PlacementTargetProvider>();
-        if (provider == null) return @out;
+        if (provider == null) return info;
 
-        @out.normal = provider.GetPlacementNormal(hit.normal);
-        @out.position = provider.GetPlacementPosition(hit.point);
-        @out.valid = true;
-        @out.placeTypes = provider.AllowedPlacementTypes;
-        return @out;
+        info.normal = provider.GetPlacementNormal(hit.normal);
+        info.position = provider.GetPlacementPosition(hit.point);
+        info.valid = true;
+        info.placeTypes = provider.AllowedPlacementTypes;
+        return info;
     }
 
     /// <summary>
