@@ -57,33 +57,33 @@ unsafe {
     status.SetCorrectness(true);
     status.SetHighlighted(true);
 
-    Console.WriteLine("J1 access servers:");
+    Console.WriteLine("Access servers:");
     for (var i = 0; i < accessServers.childCount; i++) {
         var row = accessServers.ElementAt(i);
         Console.WriteLine($"  {((Label)row.ElementAt(0)).text}: {((Label)row.ElementAt(1)).text}");
     }
-    Console.WriteLine("J2 compass (heading 60, substrate marker asked):");
+    Console.WriteLine("Compass (heading 60, substrate marker asked):");
     for (var i = 0; i < compass.childCount; i++) {
         if (compass.ElementAt(i) is Label label && label.style.display == DisplayStyle.Flex) {
             Console.WriteLine($"  {label.text} at left {label.style.left:F1}, opacity {label.style.opacity:F2}");
         }
     }
     var statusLabel = status.Q<Label>("status");
-    Console.WriteLine($"J3 status: {status.direction} {status.fluid} {status.msg}, correct {statusLabel.ClassListContains("correct")}, " +
+    Console.WriteLine($"Status: {status.direction} {status.fluid} {status.msg}, correct {statusLabel.ClassListContains("correct")}, " +
         $"highlighted {status.ClassListContains("fluid-highlighted")}");
     var target = Utils.GetAttachSurfaceAtCursor(5);
     var corner = Utils.FindNearestPlaneIntersectionPoint(new Vector3(-3, 0.5f, target.position.z), target, new Vector3(0, 0, 2), 0.25f, 0.1f);
-    Console.WriteLine($"J4 pipe in the corner of the pump top and the wall: {corner.position}, wall facing {corner.normal}; " +
+    Console.WriteLine($"Pipe in the corner of the pump top and the wall: {corner.position}, wall facing {corner.normal}; " +
         $"laid on the top at rotation {Utils.alignObjectToSurface(target.normal)}");
-    Console.WriteLine($"J5 prop under the cursor: {Utils.CheckPropUnderCursor(5).gameObject.name}; " +
+    Console.WriteLine($"Prop under the cursor: {Utils.CheckPropUnderCursor(5).gameObject.name}; " +
         $"attach surface {target.position} facing {target.normal}, for {target.placeTypes}");
-    Console.WriteLine($"J6 colliders in the pump: {Utils.getComponentsInChildrenFixedOrderIncludingDisabled<Collider>(pump).Count}," +
+    Console.WriteLine($"Colliders in the pump: {Utils.getComponentsInChildrenFixedOrderIncludingDisabled<Collider>(pump).Count}," +
         $" found by name: {Utils.findByName(pump, "Pump top").name}");
     var connected = Utils.FindConnectedPointAt(world, new Vector3(10, 1, 20));
     var unconnected = Utils.FindUnconnectedPointAt(world, new Vector3(20, 1, 20));
-    Console.WriteLine($"J7 connected point at {(Vector3)connected->getPosition(world)}, unconnected at {(Vector3)unconnected->getPosition(world)}");
+    Console.WriteLine($"Connected point at {(Vector3)connected->getPosition(world)}, unconnected at {(Vector3)unconnected->getPosition(world)}");
 }
-Console.WriteLine($"J8 {Utils.formatSecondsAsTime(3661)}; {Utils.FormatSubstrateRichPresenceStatus(90061)}");
+Console.WriteLine($"Time text: {Utils.formatSecondsAsTime(3661)}; {Utils.FormatSubstrateRichPresenceStatus(90061)}");
 var green = Utils.HSVToRGB(120, 1, 1);
-Console.WriteLine($"J9 HSV(120, 1, 1) = RGB({green.r}, {green.g}, {green.b}); fmod(-1, 3) = {Utils.fmod(-1.0, 3.0)}; " +
+Console.WriteLine($"HSV(120, 1, 1) = RGB({green.r}, {green.g}, {green.b}); fmod(-1, 3) = {Utils.fmod(-1.0, 3.0)}; " +
     $"bits of 1f = 0x{Utils.reinterpretAsInt(1f):X8}; colinear {Utils.areColinear(Vector3.up, 2 * Vector3.up, 3 * Vector3.up)}");
